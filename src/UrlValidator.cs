@@ -215,7 +215,6 @@ namespace Obrotro.DeliveryServices.CoreUtilities
             string normalizedUrl = url.TrimEnd('/').ToLower();
 
             int indexInterrogationMark = normalizedUrl.IndexOf('?');
-            int indexSharp = normalizedUrl.IndexOf('#');
 
             // It is legit that URLs' path can be without slash such as http://host:port?someParameter
             // However for our need this URL must be transformed into http://host:port/?someParameter
@@ -224,6 +223,8 @@ namespace Obrotro.DeliveryServices.CoreUtilities
             {
                 normalizedUrl = normalizedUrl.Insert(indexInterrogationMark, "/");
             }
+
+            int indexSharp = normalizedUrl.IndexOf('#');
 
             if (indexSharp > indexInterrogationMark && normalizedUrl[indexSharp - 1] != '/')
             {
