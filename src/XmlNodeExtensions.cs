@@ -77,15 +77,15 @@ namespace Obrotro.DeliveryServices.CoreUtilities
         }
 
         /// <summary>
-        /// For elements, reads only the first child node's text, so an element with no children
-        /// throws here; other node types yield null.
+        /// For elements, reads only the first child node's text, and an element with no children
+        /// yields an empty string; other node types yield null.
         /// </summary>
         private static string ExtractText(XmlNode foundNode)
         {
             switch (foundNode.NodeType)
             {
                 case XmlNodeType.Element:
-                    return foundNode.FirstChild.InnerText;
+                    return foundNode.FirstChild?.InnerText ?? string.Empty;
                 case XmlNodeType.Attribute:
                     return foundNode.Value;
             }

@@ -17,13 +17,14 @@ namespace Obrotro.DeliveryServices.CoreUtilities.Tests
         [Fact]
         public void QueriesFindTextElementsAndAttributes()
         {
-            XmlDocument doc = Load("<root xmlns:p=\"urn:p\"><item id=\"1\">one</item><item id=\"2\">two</item><p:x>px</p:x></root>");
+            XmlDocument doc = Load("<root xmlns:p=\"urn:p\"><item id=\"1\">one</item><item id=\"2\">two</item><p:x>px</p:x><empty /></root>");
             var nsMgr = new XmlNamespaceManager(doc.NameTable);
             nsMgr.AddNamespace("p", "urn:p");
 
             Assert.Equal("two", doc.SelectText("/root/item[@id='{0}']", 2));
             Assert.Equal("1", doc.SelectText("/root/item/@id"));
             Assert.Equal("px", doc.SelectText(nsMgr, "/root/p:x"));
+            Assert.Equal(string.Empty, doc.SelectText("/root/empty"));
             Assert.Equal("one", doc.SelectElement("/root/{0}", "item").InnerText);
             Assert.Equal("px", doc.SelectElement(nsMgr, "/root/p:x").InnerText);
             Assert.Equal(2, doc.SelectElements("/root/item").Count());
