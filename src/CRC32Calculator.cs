@@ -21,7 +21,7 @@ namespace Obrotro.DeliveryServices.CoreUtilities
         /// 256-entry lookup table indexed by the low byte of the running value XOR the next input
         /// byte.
         /// </summary>
-        private static readonly ulong[] CTX_crctb =
+        private static readonly ulong[] crcTable =
         {
             0, 1996959894ul, 3993919788ul, 2567524794ul,
             124634137ul, 1886057615ul, 3915621685ul, 2657392035ul,
@@ -104,7 +104,7 @@ namespace Obrotro.DeliveryServices.CoreUtilities
 
             foreach (byte t in buffer)
             {
-                ulCRC = ((ulCRC >> 8) ^ CTX_crctb[(ulCRC & 0x000000ff) ^ t]);
+                ulCRC = ((ulCRC >> 8) ^ crcTable[(ulCRC & 0x000000ff) ^ t]);
             }
 
             ulCRC = ulCRC ^ 0xffffffff;
