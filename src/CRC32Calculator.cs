@@ -111,8 +111,7 @@ namespace Obrotro.DeliveryServices.CoreUtilities
 
             // Decimal formatting, not hexadecimal, so the result is up to 10 digits with no
             // leading zeros.
-            string hash = System.Convert.ToString(ulCRC);
-            return hash;
+            return System.Convert.ToString(ulCRC);
         }
     }
 }
